@@ -35,9 +35,11 @@ static int keyCount;
 
 static void copy(char *to, const char *from) { snprintf(to, FIELD, "%s", from); }
 
+static int bad_reader(int readerType) { return readerType != 1 && readerType != 2; }    /* 1 serial, 2 USB */
+
 static int load(int readerType, Card *card)
 {
-    if (readerType != 1 && readerType != 2) return PORT_ERROR;
+    if (bad_reader(readerType)) return PORT_ERROR;
     FILE *f = fopen(CARD_FILE, "rb");
     if (!f) return NO_CARD_ERROR;
     memset(card, 0, sizeof *card);
@@ -102,7 +104,7 @@ int Disabled_Card(int Port, int ReaderType, int SectorNo, const char *HotelPwd)
 
 int Reader_Alarm(int Port, int ReaderType, int AlarmCount)
 {
-    if (ReaderType != 1 && ReaderType != 2) return PORT_ERROR;
+    if (bad_reader(ReaderType)) return PORT_ERROR;
     if (AlarmCount < 1) return INVALID_COMMAND;
     for (int i = 0; i < AlarmCount; i++) fputs("beep\n", stderr);
     return NO_ERROR;
@@ -162,7 +164,7 @@ int Write_Block(int Port, int ReaderType, int SectorNo, int BlockNo, const char 
 int Read_Snr(int Port, int ReaderType, char *Snr)
 {
     struct stat st;
-    if (ReaderType != 1 && ReaderType != 2) return PORT_ERROR;
+    if (bad_reader(ReaderType)) return PORT_ERROR;
     if (stat(CARD_FILE, &st) != 0) return NO_CARD_ERROR;
     sprintf(Snr, "%08X", (unsigned)st.st_ino);
     return NO_ERROR;
