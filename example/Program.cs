@@ -20,8 +20,9 @@ namespace Demo
             }
             string room = args[0];
             int cardNo = FLockUtil.SerialNo_FromNow();
-            string begin = DateTime.Now.ToString("yyyyMMddHHmm");
-            string end = DateTime.Now.AddDays(1).ToString("yyyyMMddHHmm");
+            DateTime now = DateTime.Now;
+            string begin = now.ToString("yyyyMMddHHmm");
+            string end = now.AddDays(1).ToString("yyyyMMddHHmm");
 
             int rc = FLockUtil.Write_Card(Port, ReaderType, SectorNo, HotelPwd, cardNo, 0, 0, 0, end, room, "", "", room, begin, end);
             if (rc != FLockUtil.NO_ERROR)
