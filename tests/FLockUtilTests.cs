@@ -122,7 +122,7 @@ public class FLockUtilTests
     public void ElectronicKeyIsSent()
     {
         int keyId;
-        Assert.Equal(0, FLockUtil.Send_Key("hotel", "secret", "BLE1", "13800000000", "sent", "202612111200", "202612121200", out keyId));
+        Assert.Equal(FLockUtil.NO_ERROR, FLockUtil.Send_Key("hotel", "secret", "BLE1", "13800000000", "sent", "202612111200", "202612121200", out keyId));
         Assert.True(keyId > 0);
     }
 
@@ -130,7 +130,7 @@ public class FLockUtilTests
     public void ElectronicKeyIsDeletedOnce()
     {
         FLockUtil.Send_Key("hotel", "secret", "BLE1", "13800000000", "deleted", "202612111200", "202612121200", out int keyId);
-        Assert.Equal(0, FLockUtil.Delete_Key("hotel", "secret", keyId));
+        Assert.Equal(FLockUtil.NO_ERROR, FLockUtil.Delete_Key("hotel", "secret", keyId));
         Assert.Equal(-44, FLockUtil.Delete_Key("hotel", "secret", keyId));
     }
 }
